@@ -23,22 +23,27 @@ namespace Tests
 			return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
 		}
 
-		// Runs action, and answers the next modal form that opens with answer (given the form);
-		// returns the forms' texts that were answered.
-		public static string Answer(Action action, Action<Form> answer)
+		// Runs action, and answers the modal forms that open, in turn, each with the next answer
+		// (given the form); returns the texts of the forms that were answered.
+		public static string Answer(Action action, params Action<Form>[] answers)
 		{
 			string seen = null;
+			int next = 0;
+			Form last = null;
 			Timer timer = new Timer();
 			timer.Interval = 100;
 			int before = Application.OpenForms.Count;
 			timer.Tick += delegate
 			{
-				if (Application.OpenForms.Count <= before)
+				if (Application.OpenForms.Count <= before || next >= answers.Length)
 					return;
 				Form dialog = Application.OpenForms[Application.OpenForms.Count - 1];
-				timer.Stop();
-				seen = dialog.Text + "|" + TextOf(dialog);
-				answer(dialog);
+				if (dialog == last || !dialog.Visible)
+					return;
+				last = dialog;
+				FieldInfo message = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+				seen += dialog.Text + "|" + TextOf(dialog) + (message == null ? "" : "|" + message.GetValue(dialog)) + "\n";
+				answers[next++](dialog);
 			};
 			timer.Start();
 			try
