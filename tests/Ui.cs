@@ -24,10 +24,12 @@ namespace Tests
 		}
 
 		// Runs action, and answers the modal forms that open, in turn, each with the next answer
-		// (given the form); returns the texts of the forms that were answered.
+		// (given the form); returns the texts of the forms that were answered. An answer runs
+		// from the form's own message loop, so it may open and answer further forms.
 		public static string Answer(Action action, params Action<Form>[] answers)
 		{
 			string seen = null;
+			Exception failure = null;
 			int next = 0;
 			Form last = null;
 			Timer timer = new Timer();
@@ -42,8 +44,20 @@ namespace Tests
 					return;
 				last = dialog;
 				FieldInfo message = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-				seen += dialog.Text + "|" + TextOf(dialog) + (message == null ? "" : "|" + message.GetValue(dialog)) + "\n";
-				answers[next++](dialog);
+				seen += TextOf(dialog) + (message == null ? "" : "|" + message.GetValue(dialog)) + "\n";
+				Action<Form> answer = answers[next++];
+				dialog.BeginInvoke((MethodInvoker)delegate
+				{
+					try
+					{
+						answer(dialog);
+					}
+					catch (Exception e)
+					{
+						failure = e;
+						Close(dialog);
+					}
+				});
 			};
 			timer.Start();
 			try
@@ -54,6 +68,8 @@ namespace Tests
 			{
 				timer.Stop();
 			}
+			if (failure != null)
+				throw new Exception("answer failed", failure);
 			return seen;
 		}
 

@@ -321,7 +321,7 @@ namespace Zallavio.RapidSpell
 			}
 
 			// Every value other than Phonetic selects hashing.
-			if(suggestionsMethod==SuggestionsMethodType.Phonetic)
+			if(suggestionsMethod==SuggestionsMethodType.PhoneticSuggestions)
                 rs.SetSuggestionsMethod(RapidSpellGUI.PHONETIC_SUGGESTIONS);
 			else
                 rs.SetSuggestionsMethod(RapidSpellGUI.HASHING_SUGGESTIONS);
