@@ -161,6 +161,7 @@ namespace Zallavio.RapidSpell
             
             this.txc.MouseDown+=new MouseEventHandler(OnMousePressed);
             this.txc.MouseUp += new MouseEventHandler(OnMouseReleased); 
+            this.txc.GotFocus += delegate(object sender, EventArgs e) { if (GotFocus != null) GotFocus(this, e); };
         }
 
         /// <summary>

@@ -53,3 +53,56 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
         internal Int32 bottom;
     }
 }
+
+namespace Zallavio.RapidSpell.FrameWorkSpecific
+{
+    /// <summary>
+    /// Calls on the TX Text Control behind a window handle; the underline calls act on its
+    /// selection.
+    /// </summary>
+    internal class TXAPI
+    {
+        private static TXTextControl.TextControl TextControl(IntPtr handle)
+        {
+            return (TXTextControl.TextControl)Control.FromHandle(handle);
+        }
+
+        /// <summary>
+        /// The text position of the character at a client point.
+        /// </summary>
+        internal static int InputPosFromPoint(IntPtr handle, int x, int y)
+        {
+            return TextControl(handle).GetCharIndexFromPosition(new System.Drawing.Point(x, y));
+        }
+
+        /// <summary>
+        /// Holds back the control's layout and drawing while locked, and redraws it when unlocked.
+        /// </summary>
+        internal static void SetLockWindowUpdate(IntPtr handle, bool lockUpdate)
+        {
+            TXTextControl.TextControl txc = TextControl(handle);
+            if (lockUpdate)
+                txc.SuspendLayout();
+            else
+            {
+                txc.ResumeLayout();
+                txc.Invalidate();
+            }
+        }
+
+        internal static void UnderlineWavy(IntPtr handle)
+        {
+            TextControl(handle).Selection.Underline = true;
+        }
+
+        internal static void RemoveUnderlineWavy(IntPtr handle)
+        {
+            TextControl(handle).Selection.Underline = false;
+        }
+
+        internal static bool IsWavyUnderline(IntPtr handle)
+        {
+            return TextControl(handle).Selection.Underline;
+        }
+    }
+}
