@@ -41,7 +41,7 @@ namespace Tests
 		}
 
 		// Answers a file dialog with a path.
-		static Action<Form> Choose(string path)
+		internal static Action<Form> Choose(string path)
 		{
 			return delegate(Form d)
 			{
