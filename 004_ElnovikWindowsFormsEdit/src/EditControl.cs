@@ -760,8 +760,9 @@ namespace Elnovik.Windows.Forms.Edit
 					return false;
 
 				IDataObject obj = Clipboard.GetDataObject();
-				// Both the ANSI and Unicode text formats are accepted as pasteable content.
-				if (obj.GetDataPresent(DataFormats.Text) || obj.GetDataPresent(DataFormats.UnicodeText))
+				// Both the ANSI and Unicode text formats are accepted as pasteable content. An empty
+				// clipboard gives no data object under Mono.
+				if (obj != null && (obj.GetDataPresent(DataFormats.Text) || obj.GetDataPresent(DataFormats.UnicodeText)))
 				{
 					return true;
 				}
