@@ -45,7 +45,6 @@ namespace Zallavio.RapidSpell
 		private bool includeUserDictionaryInSuggestions;
 		private bool ignoreXML;
 		private bool ignoreCapitalizedWords;
-		private bool separateHyphenWords;
 		private int considerationRange = 80;
 		private LanguageType languageParser = LanguageType.ENGLISH;
 
@@ -131,7 +130,6 @@ namespace Zallavio.RapidSpell
 
 		public void SetSeparateHyphenWords(bool separate)
 		{
-			separateHyphenWords = separate;
 			boundary.SeparateHyphenWords = separate;
 		}
 
