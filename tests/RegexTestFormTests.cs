@@ -186,18 +186,11 @@ namespace Tests
 		}
 
 		[Fact]
-		public void DatabaseRoundTripEmptyListAndForeignType()
+		public void EmptyDatabaseAndForeignTypeLoadNoRow()
 		{
 			WriteDb(db, new string[] { "", "", "" });
 			RegexTestForm form = Open();
-			// An empty database reloads as one blank row.
-			Assert.Equal("==;", Names(form));
-			List(form).Items.Clear();
-			List(form).Items.Add(new ListViewItem(new string[] { "A", "a", "b" }));
-			Ui.Call(form, "SaveRegex", db);
-			List(form).Clear();
-			Ui.Call(form, "LoadRegex", db);
-			Assert.Equal("A=a=b;", Names(form));
+			Assert.Equal("", Names(form));
 			form.Dispose();
 
 			WriteDb(db, new System.Collections.ArrayList());
@@ -209,7 +202,7 @@ namespace Tests
 		[Fact]
 		public void PickingAFolderMovesTheListThere()
 		{
-			WriteDb(db, new string[] { "One", "1", "x1" });
+			WriteDb(db, new string[] { "One#Two", "1#2", "x1#x2" });
 			// Mono's folder dialog picks only folders below the home folder.
 			string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "regextest-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(folder);
@@ -228,8 +221,13 @@ namespace Tests
 				string moved = folder + @"\RegExDB.bin";
 				Assert.Equal(moved, DbPath());
 				Assert.Equal(moved, Ui.Get<TextBox>(form, "tbLocation").Text);
-				Assert.Equal("One=1=x1;", Names(form));
-				Assert.True(File.Exists(Path.Combine(folder, "RegExDB.bin")));
+				Assert.Equal("One=1=x1;Two=2=x2;", Names(form));
+				List(form).Items[0].Selected = true;
+				Ui.Get<Button>(form, "btnRemove").PerformClick();
+				Ui.Get<Button>(form, "_buttonClose").PerformClick();
+				Ui.Pump();
+				form = Open();
+				Assert.Equal("Two=2=x2;", Names(form));
 				form.Dispose();
 			}
 			finally

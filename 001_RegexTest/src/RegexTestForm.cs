@@ -666,12 +666,11 @@ namespace RegexTest
 					string path = folderPath + @"\RegExDB.bin";
 					rkCreate.SetValue("RegExDbPath" , path);
 					rkCreate.Close();
+					ckNetPath = path;
 					
 					tbLocation.Text = folderPath + @"\RegExDB.bin";
 
 					lvTemp.Clear();					
-					// ckNetPath is not changed here, so later saves from Add, Remove, Update and
-					// closing still go to the path read at startup until the next launch.
 					LoadRegex(folderPath + @"\RegExDB.bin");
 				}
 			}catch{
@@ -726,8 +725,10 @@ namespace RegexTest
 				string exprstr = items[1];
 				string examplestr = items[2];
 
-				// An empty list saves three empty strings; splitting each gives one empty element,
-				// so reloading an empty database adds one blank row.
+				// An empty list saves three empty strings, which load as no row.
+				if (namestr.Length == 0 && exprstr.Length == 0 && examplestr.Length == 0)
+					return;
+
 				string[] names = namestr.Split('#');
 				string[] exprs = exprstr.Split('#');
 				string[] exps = examplestr.Split('#');
