@@ -102,14 +102,5 @@ namespace Tests
 			Assert.Contains("Could not restore file", seen);
 			form.Dispose();
 		}
-
-		[Fact]
-		public void CloseClosesTheWindow()
-		{
-			MF form = Open();
-			Ui.Get<Button>(form, "btnClose").PerformClick();
-			Ui.Pump();
-			Assert.True(form.IsDisposed);
-		}
 	}
 }

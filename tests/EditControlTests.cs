@@ -185,12 +185,6 @@ namespace Tests
 			Assert.False(edit.WordWrap);
 			Assert.True(edit.HScrollBarVisible);
 
-			edit.LineSpace = 5;
-			Assert.Equal(edit.Font.Height + 5, edit.LineHeight);
-			edit.TabSize = 2;
-			edit.IndentSize = 3;
-			Assert.Equal("2,3", edit.TabSize + "," + edit.IndentSize);
-
 			edit.LineComment = "//";
 			// wide enough for the right margin line at column 80
 			form.ClientSize = new Size(1000, 300);

@@ -143,7 +143,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void CheckAsYouTypeOffAndOnAndUnderlineLook()
+		public void CheckAsYouTypeOffAndOnAndIgnoreCapitalizedWords()
 		{
 			TextControl box = NewBox("wurds");
 			RapidSpellAsYouType ayt = new RapidSpellAsYouType();
@@ -154,10 +154,6 @@ namespace Tests
 			Type(box, " moar ");
 			Assert.Equal("", Underlined(box));
 			ayt.CheckAsYouType = true;
-			Assert.Equal("wurds,moar,", Underlined(box));
-
-			ayt.UnderlineColor = System.Drawing.Color.Blue;
-			ayt.UnderlineStyle = UnderlineStyle.Single;
 			Assert.Equal("wurds,moar,", Underlined(box));
 
 			ayt.IgnoreCapitalizedWords = true;

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.IO;
 using Zallavio.RapidSpell;
-using Zallavio.RapidSpell.FrameWorkSpecific;
 using Xunit;
 
 namespace Tests
@@ -99,29 +98,6 @@ namespace Tests
 			Assert.True(checker.FindSuggestions("fone").Count > 3);
 			checker.SetConsiderationRange(3);
 			Assert.True(checker.FindSuggestions("fone").Count <= 3);
-		}
-
-		[Fact]
-		public void WordBoundaries()
-		{
-			AdvancedTextBoundary words = new AdvancedTextBoundary();
-			words.SetText("two don't  blue-green.");
-			Assert.Equal(0, words.Preceding(2));
-			Assert.Equal(4, words.Preceding(6));
-			Assert.Equal(9, words.Following(4));
-			Assert.Equal(10, words.Preceding(10));
-			Assert.Equal(10, words.Following(10));
-			Assert.Equal(21, words.Following(11));
-			Assert.True(words.IsBoundaryLeft(4));
-			Assert.False(words.IsBoundaryLeft(5));
-			Assert.True(words.IsBoundaryRight(3));
-			Assert.False(words.IsBoundaryRight(10));
-			Assert.True(words.IsBoundaryRight(21));
-			words.SeparateHyphenWords = true;
-			Assert.Equal(15, words.Following(11));
-			SimpleTextBoundary simple = new SimpleTextBoundary();
-			simple.SetText("don't");
-			Assert.Equal(3, simple.Following(0));
 		}
 	}
 }

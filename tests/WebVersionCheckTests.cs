@@ -64,6 +64,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AFourByteCharacterSplitAcrossReadsDecodes()
+		{
+			// The emoji's first three bytes end the first 1024-byte read; the second read then
+			// decodes to 1025 chars.
+			string head = "<webvercheck version=\"2.1\" downloadURL=\"u\" abstract=\"a\">";
+			string body = head + new string('x', 1021 - head.Length) + "\U0001F600" + new string('y', 1100) + "</webvercheck>";
+			Assert.StartsWith("xmldoc webvercheck;available 2.1|u|a|xx", Run(body, "2.0"));
+		}
+
+		[Fact]
 		public void SameVersionBadXmlAndRefusedConnection()
 		{
 			Assert.Equal("unavailable;", Run("<webvercheck version=\"2.0\"/>", "2.0"));

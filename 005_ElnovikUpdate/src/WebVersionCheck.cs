@@ -526,10 +526,11 @@ namespace Elnovik.Update
 			int read = responseStream.EndRead( asyncResult );
 			if(read > 0)
 			{
-				char[] charBuffer = new char[RequestState.BUFFER_SIZE];
 				// The decoder is kept in RequestState so that a multi-byte UTF-8 character split
-				// across two 1024-byte reads still decodes correctly. A char buffer of BUFFER_SIZE
-				// is enough because UTF-8 never yields more chars than bytes.
+				// across two 1024-byte reads still decodes correctly. The bytes it carries from the
+				// read before can yield more chars than this read has bytes, so the char buffer is
+				// sized by the decoder.
+				char[] charBuffer = new char[myRequestState.StreamDecode.GetCharCount(myRequestState.Buffer, 0, read)];
 				int len = myRequestState.StreamDecode.GetChars(myRequestState.Buffer, 0, read, charBuffer, 0);
 				String str = new String(charBuffer, 0, len);
 				myRequestState.RequestData.Append(str);

@@ -9,12 +9,13 @@ namespace KeyCheck
 	{
 		static int Main(string[] args)
 		{
-			if (args.Length != 2)
+			long seed;
+			if (args.Length != 2 || !long.TryParse(args[0], out seed))
 			{
 				Console.WriteLine("Usage: KeyCheck <seed> <key>");
 				return 2;
 			}
-			bool valid = new KeyGen(long.Parse(args[0])).ValidateKey(args[1]);
+			bool valid = new KeyGen(seed).ValidateKey(args[1]);
 			Console.WriteLine(valid ? "Key is valid" : "Key is not valid");
 			return valid ? 0 : 1;
 		}

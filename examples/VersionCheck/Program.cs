@@ -27,8 +27,12 @@ namespace VersionCheck
 			return 0;
 		}
 
+		// Once Main has returned, Mono aborts a callback still running, and the check reports the
+		// abort as an exception: only the first event is printed.
 		static void UpdateAvailable(string newVersion, string downloadURL, string abstractText, string customText)
 		{
+			if (done.WaitOne(0))
+				return;
 			Console.WriteLine("OnUpdateAvailable");
 			Console.WriteLine("version: " + newVersion);
 			Console.WriteLine("downloadURL: " + downloadURL);
@@ -39,12 +43,16 @@ namespace VersionCheck
 
 		static void UpdateUnavailable()
 		{
+			if (done.WaitOne(0))
+				return;
 			Console.WriteLine("OnUpdateUnavailable");
 			done.Set();
 		}
 
 		static void ExceptionOccurred(Exception e)
 		{
+			if (done.WaitOne(0))
+				return;
 			Console.WriteLine("OnExceptionOccurred: " + e.Message);
 			done.Set();
 		}
