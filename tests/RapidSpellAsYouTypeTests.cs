@@ -121,12 +121,16 @@ namespace Tests
 
 			ContextMenu menu = RightClick(box, 2);
 			Assert.Equal(10, menu.MenuItems.Count);
-			Assert.Equal("words", menu.MenuItems[0].Text);
+			// "words" is one of the seven suggestions one letter off
+			int words = 0;
+			while (menu.MenuItems[words].Text != "words")
+				words++;
+			Assert.True(words < 7);
 			Assert.Equal("-", menu.MenuItems[7].Text);
 			Assert.Equal("&Ignore All", menu.MenuItems[8].Text);
 			Assert.Equal("&Add", menu.MenuItems[9].Text);
 			Assert.False(menu.MenuItems[9].Enabled);
-			menu.MenuItems[0].PerformClick();
+			menu.MenuItems[words].PerformClick();
 			Assert.Equal("words and zorblax and wurds zorblax", box.Text);
 			Assert.Equal("zorblax,wurds,zorblax,", Underlined(box));
 

@@ -76,6 +76,13 @@ namespace Tests
 			Assert.DoesNotContain("zorblax", other.FindSuggestions("zorblix").ToArray());
 			other.SetIncludeUserDictionaryInSuggestions(true);
 			Assert.Contains("zorblax", other.FindSuggestions("zorblix").ToArray());
+
+			// A last line without a line break keeps its word.
+			File.WriteAllText(file, "zorblax");
+			other.SetUserDictionary(file);
+			Assert.True(other.AddWord("qwimp"));
+			checker.SetUserDictionary(file);
+			Assert.Equal("", BadWords(checker, "zorblax qwimp"));
 			File.Delete(file);
 
 			Assert.False(new UserDictionary(Path.Combine(file, "no", "such", "folder")).IsValid());
@@ -85,6 +92,16 @@ namespace Tests
 		public void SuggestionsForMisspellings()
 		{
 			RapidSpellChecker checker = new RapidSpellChecker();
+			// The obvious word, one letter off, is among the first seven (the as-you-type menu).
+			foreach (int method in new int[] { RapidSpellChecker.PHONETIC_SUGGESTIONS, RapidSpellChecker.HASHING_SUGGESTIONS })
+			{
+				checker.SetSuggestionsMethod(method);
+				foreach (string pair in new string[] { "helllo hello", "tesst test", "thhe the", "speling spelling" })
+				{
+					ArrayList suggestions = checker.FindSuggestions(pair.Split(' ')[0]);
+					Assert.Contains(pair.Split(' ')[1], suggestions.GetRange(0, Math.Min(7, suggestions.Count)).ToArray());
+				}
+			}
 			Assert.Equal("the", checker.FindSuggestions("teh")[0]);
 			Assert.Equal("Sentence", checker.FindSuggestions("Sentense")[0]);
 			Assert.Contains("my house", checker.FindSuggestions("myhouse").ToArray());

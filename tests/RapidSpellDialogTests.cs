@@ -78,6 +78,32 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheCloseBoxEndsTheRunAsCancelDoes()
+		{
+			TextBox first = new TextBox();
+			first.Text = "wrnog wurds";
+			TextBox second = new TextBox();
+			second.Text = "anothr";
+			RapidSpellDialog dialog = new RapidSpellDialog();
+			dialog.Modal = true;
+			dialog.TextBoxBasesToCheck = new TextBoxBase[] { first, second };
+			int finished = 0;
+			dialog.SpellCheckFinished += delegate { finished++; };
+			Ui.Answer(delegate { dialog.Check(); }, delegate(Form gui)
+			{
+				Click(gui, "buttonIgnore");
+				Click(gui, "buttonIgnore");
+				Assert.Equal("anothr", BadWord(gui));
+				gui.Close();
+			});
+			Assert.Equal(1, finished);
+			Assert.True(second.HideSelection);
+			string word = null;
+			Ui.Answer(delegate { dialog.Check(); }, delegate(Form gui) { word = BadWord(gui); Click(gui, "buttonCancel"); });
+			Assert.Equal("wrnog", word);
+		}
+
+		[Fact]
 		public void SeveralBoxesAreCheckedInOneWindow()
 		{
 			TextBox first = new TextBox();

@@ -377,7 +377,7 @@ namespace Zallavio.RapidSpell
 		/// <summary>
 		/// Suggestions for a word, best first. Hashing suggests words a few letters' edits away,
 		/// phonetic words that sound alike; candidates of about the word's length are weighed,
-		/// most shared letters and least length difference first, at most ConsiderationRange of them when it is over 1.
+		/// fewest letters not shared first, at most ConsiderationRange of them when it is over 1.
 		/// </summary>
 		public ArrayList FindSuggestions(string word)
 		{
@@ -394,7 +394,7 @@ namespace Zallavio.RapidSpell
 				if (Math.Abs(candidate.Length - word.Length) > 2)
 					continue;
 				candidates.Add(candidate);
-				scores.Add(Math.Abs(candidate.Length - word.Length) - SharedLetters(lower, candidate.ToLower()));
+				scores.Add(word.Length + candidate.Length - 2 * SharedLetters(lower, candidate.ToLower()));
 			}
 			object[] weighed = candidates.ToArray();
 			Array.Sort(scores.ToArray(), weighed);

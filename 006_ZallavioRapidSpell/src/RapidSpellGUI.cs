@@ -45,7 +45,7 @@ namespace Zallavio.RapidSpell
 		private IWin32Window modalOwner;
 		private LanguageType guiLanguage;
 
-		///<summary>Whether the form stays open for the next component when this one is finished.</summary>
+		///<summary>Whether the form closes when this component is finished; false keeps it open for the next one.</summary>
 		public bool disposeAtEnd = true;
 		///<summary>Whether the user cancelled the check.</summary>
 		public bool cancelled = false;
@@ -453,8 +453,20 @@ namespace Zallavio.RapidSpell
 
 		private void buttonCancel_Click(object sender, System.EventArgs e)
 		{
+			//the run may have ended already: in a modal form the Cancel button closes the form,
+			//which ends the run, before its click
+			if (badWord == null)
+				return;
 			cancelled = true;
 			Finish();
+		}
+
+		//the window's close box ends a run as the Cancel button does
+		protected override void OnClosing(CancelEventArgs e)
+		{
+			base.OnClosing(e);
+			if (!e.Cancel)
+				buttonCancel_Click(this, e);
 		}
 	}
 }

@@ -52,7 +52,9 @@ namespace Zallavio.RapidSpell
 			if (!words.Contains(word))
 			{
 				words.Add(word);
-				File.AppendAllText(file, word + Environment.NewLine);
+				// on a line of its own, also after a last line with no line break
+				string text = File.ReadAllText(file);
+				File.AppendAllText(file, (text.Length == 0 || text.EndsWith("\n") ? "" : Environment.NewLine) + word + Environment.NewLine);
 			}
 			return true;
 		}
