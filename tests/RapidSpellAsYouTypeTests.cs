@@ -111,6 +111,68 @@ namespace Tests
 		}
 
 		[Fact]
+		public void UnderlinesFollowTheText()
+		{
+			TextControl box = NewBox("This is a test ");
+			RapidSpellAsYouType ayt = new RapidSpellAsYouType();
+			ayt.TextComponent = new TXTextControlAdapter(box);
+			box.Selection.Start = 10;
+			Type(box, "good ");
+			Assert.Equal("This is a good test ", box.Text);
+			Assert.Equal("", Underlined(box));
+
+			box.Selection.Start = 20;
+			Type(box, "A happpy dog ");
+			Assert.Equal("happpy,", Underlined(box));
+			RightClick(box, 24).MenuItems[0].PerformClick();
+			Assert.Equal("This is a good test A happy dog ", box.Text);
+			Assert.Equal("", Underlined(box));
+
+			box.Selection.Start = 0;
+			box.Selection.Length = box.Text.Length;
+			Press(box, Keys.Delete, '\x7f');
+			Assert.Equal("", box.Text);
+			Type(box, "A tst here ");
+			Assert.Equal("tst,", Underlined(box));
+
+			box.Text = "A badd dog";
+			Assert.Equal("badd,", Underlined(box));
+			box.Text = "A bad dog";
+			Assert.Equal("", Underlined(box));
+		}
+
+		[Fact]
+		public void AChosenSuggestionLeavesTheCaretAfterIt()
+		{
+			TextControl box = NewBox("A happpy dog ");
+			RapidSpellAsYouType ayt = new RapidSpellAsYouType();
+			ayt.TextComponent = new TXTextControlAdapter(box);
+			RightClick(box, 3).MenuItems[0].PerformClick();
+			Assert.Equal("A happy dog ", box.Text);
+			Assert.Equal("7,0", box.Selection.Start + "," + box.Selection.Length);
+			// a word that is not underlined
+			box.Selection.Start = 2;
+			box.Selection.Length = 5;
+			box.Selection.Text = "hap";
+			Assert.Equal("5,0", box.Selection.Start + "," + box.Selection.Length);
+		}
+
+		[Fact]
+		public void ARightClickInTheBoxWithoutTheFocusGivesItsMenu()
+		{
+			TextControl first = NewBox("A dogg");
+			TextControl second = NewBox("A happpy cat");
+			RapidSpellAsYouType ayt = new RapidSpellAsYouType();
+			ayt.TextComponents = new IAYTTextBox[] { new TXTextControlAdapter(first), new TXTextControlAdapter(second) };
+			Ui.Call(first, "OnGotFocus", EventArgs.Empty);
+			ContextMenu menu = RightClick(second, 3);
+			Assert.Equal("happy", menu.MenuItems[0].Text);
+			menu.MenuItems[0].PerformClick();
+			Assert.Equal("A happy cat", second.Text);
+			Assert.Equal("A dogg", first.Text);
+		}
+
+		[Fact]
 		public void RightClickListsSuggestionsIgnoreAllAndAdd()
 		{
 			string userDictionary = Path.GetTempFileName();

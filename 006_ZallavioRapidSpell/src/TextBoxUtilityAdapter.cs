@@ -7,10 +7,9 @@ namespace Zallavio.RapidSpell
 {
 	/// <summary>
 	/// Keeps the underlines of a text box and passes its text, key and mouse events on to
-	/// RapidSpellAsYouType. This class draws the underlines over the box; a subclass for a box
-	/// that formats its own text overrides the underline and paint members.
+	/// RapidSpellAsYouType; a subclass for each kind of box underlines and paints.
 	/// </summary>
-	public class TextBoxUtilityAdapter
+	public abstract class TextBoxUtilityAdapter
 	{
 		protected IAYTTextBox textBox;
 		//the underlined spans, as Underline
@@ -54,32 +53,14 @@ namespace Zallavio.RapidSpell
 			get { return lastRightClickChar; }
 		}
 
-		public virtual void Underline(int start, int end, UnderlineStyle u, Color c)
-		{
-			foreach (Underline current in underlines)
-				if (current.Start == start && current.End == end)
-					return;
-			underlines.Add(new Underline(start, end, u, c));
-		}
+		public abstract void Underline(int start, int end, UnderlineStyle u, Color c);
 
 		/// <summary>
 		/// Drops every underline lying wholly inside start..end.
 		/// </summary>
-		public virtual void RemoveUnderline(int start, int end, UnderlineStyle u, Color c)
-		{
-			for (int i = underlines.Count - 1; i >= 0; i--)
-			{
-				Underline current = (Underline)underlines[i];
-				if (current.Start >= start && current.End <= end)
-					underlines.RemoveAt(i);
-			}
-		}
+		public abstract void RemoveUnderline(int start, int end, UnderlineStyle u, Color c);
 
-		public virtual void RemoveAllUnderlines()
-		{
-			underlines.Clear();
-			Refresh();
-		}
+		public abstract void RemoveAllUnderlines();
 
 		public virtual void Refresh()
 		{
@@ -89,32 +70,11 @@ namespace Zallavio.RapidSpell
 		/// <summary>
 		/// Draws the underlines again, after repainting the box when refreshTextBox is set.
 		/// </summary>
-		public virtual void FullPaint(bool refreshTextBox)
-		{
-			if (refreshTextBox)
-				textBox.Refresh();
-			prePaint();
-			paint();
-		}
+		public abstract void FullPaint(bool refreshTextBox);
 
-		protected virtual void prePaint()
-		{
-		}
+		protected abstract void prePaint();
 
-		protected virtual void paint()
-		{
-			Graphics g = Graphics.FromHwnd(textBox.Handle);
-			foreach (Underline current in underlines)
-			{
-				Point from = textBox.GetPosFromCharIndex(current.Start);
-				Point to = textBox.GetPosFromCharIndex(current.End);
-				int y = from.Y + textBox.GetBaselineOffsetAtCharIndex(current.Start) + 1;
-				Pen pen = new Pen(current.Color);
-				g.DrawLine(pen, from.X, y, to.X, y);
-				pen.Dispose();
-			}
-			g.Dispose();
-		}
+		protected abstract void paint();
 
 		/// <summary>
 		/// Raises TextChanged as if the box's text had changed, so its text is checked again.
@@ -126,7 +86,35 @@ namespace Zallavio.RapidSpell
 
 		protected virtual void OnTextChanged(object sender, EventArgs e)
 		{
-			currentText = textBox.Text;
+			// The edit lies between what the old and new text share at their start and end:
+			// underlines after it move with the text; those it reaches into are removed, in the
+			// box too, and their words are checked again. Text added right after an underline
+			// is not taken in (TXTextBoxUtilityAdapter clears what the box took in as typed).
+			string text = textBox.Text;
+			int p = 0;
+			while (p < text.Length && p < currentText.Length && text[p] == currentText[p])
+				p++;
+			int s = 0;
+			while (s < text.Length - p && s < currentText.Length - p && text[text.Length - 1 - s] == currentText[currentText.Length - 1 - s])
+				s++;
+			int moved = text.Length - currentText.Length;
+			int from = p, to = text.Length - s;
+			Underline touched = null;
+			foreach (Underline current in underlines)
+				if (current.Start > currentText.Length - s)
+				{
+					current.Start += moved;
+					current.End += moved;
+				}
+				else if (current.End > p)
+				{
+					touched = current;
+					current.Start = from = Math.Min(from, current.Start);
+					current.End = to = Math.Max(to, current.End + moved);
+				}
+			if (touched != null)
+				RemoveUnderline(from, to, touched.Style, touched.Color);
+			currentText = text;
 			if (TextChanged != null)
 				TextChanged(textBox, e);
 		}

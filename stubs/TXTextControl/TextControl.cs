@@ -103,6 +103,14 @@ namespace TXTextControl
 			return false;
 		}
 
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			// A press of either button takes the focus, as the control does on Windows; under Mono
+			// a right click does not.
+			Focus();
+			base.OnMouseDown(e);
+		}
+
 		protected override void WndProc(ref Message m)
 		{
 			base.WndProc(ref m);
@@ -151,7 +159,15 @@ namespace TXTextControl
 		public string Text
 		{
 			get { return textControl.SelectedText; }
-			set { textControl.SelectedText = value.Replace("\r\n", "\n"); }
+			set
+			{
+				// The caret goes after the new text with nothing selected, whatever the handlers of
+				// the change did with the selection meanwhile.
+				int start = Start;
+				value = value.Replace("\r\n", "\n");
+				textControl.SelectedText = value;
+				textControl.Select(start + value.Length, 0);
+			}
 		}
 
 		/// <summary>
