@@ -225,6 +225,42 @@ namespace Tests
 			Ui.Call(bar.ContextMenu, "OnPopup", EventArgs.Empty);
 			bar.ContextMenu.MenuItems[0].PerformClick();
 			Assert.InRange(edit.ViewportFirstLine, 35, 65);
+
+			// a new document shows from its first line
+			edit.Text = "a\nb\nc";
+			Assert.Equal(1, edit.ViewportFirstLine);
+			Assert.Equal(1, bar.Value);
+		}
+
+		[Fact]
+		public void WithWordWrapTheCaretsLineComesIntoView()
+		{
+			edit.CurrentFile = "";
+			edit.WordWrap = true;
+			// each line wraps into three rows
+			string[] lines = new string[20];
+			for (int i = 0; i < 20; i++)
+				lines[i] = new string('x', edit.ViewportColumnCount * 2 + 1);
+			edit.Text = String.Join("\n", lines);
+			Key(Keys.Control | Keys.End);
+			Assert.Equal(20, edit.CurrentLine);
+			Assert.True(3 * (20 - edit.ViewportFirstLine + 1) <= edit.ViewportLineCount);
+		}
+
+		[Fact]
+		public void AClickOnTheHorizontalScrollBarLeavesTheKeysToTheEditor()
+		{
+			edit.CurrentFile = "";
+			edit.Text = new string('x', 300);
+			edit.Focus();
+			HScrollBar bar = Ui.Get<HScrollBar>(edit, "editHScrollBar");
+			foreach (int msg in new int[] { 0x0201, 0x0202 })
+			{
+				object[] args = { Message.Create(bar.Handle, msg, (IntPtr)1, (IntPtr)(bar.Height / 2 << 16 | bar.Width / 2)) };
+				typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(bar, args);
+			}
+			Assert.False(bar.Focused);
+			Assert.True(edit.Focused);
 		}
 
 		[Fact]
@@ -338,6 +374,12 @@ namespace Tests
 			Key(Keys.Control | Keys.V);
 			Key(Keys.Control | Keys.V);
 			Assert.Equal("cut mecut me", edit.Text);
+
+			// a control that is not multiline takes no line break
+			Clipboard.SetDataObject("one\r\ntwo", true);
+			edit.Multiline = false;
+			Key(Keys.Control | Keys.V);
+			Assert.Equal(1, edit.LineCount);
 			edit.ReadOnly = true;
 			Assert.False(edit.CanPaste);
 		}
@@ -353,6 +395,7 @@ namespace Tests
 			Type("new");
 			Ui.Answer(delegate { fileMenu.MenuItems[2].PerformClick(); }, BackupUtilityTests.Choose(file + ".saved"));
 			Assert.Equal(file + ".saved", edit.CurrentFile);
+			Assert.Equal(file + ".saved|Ln 1|Col 4|Ch 4|", Panels());
 			Assert.Equal("new", File.ReadAllText(file + ".saved"));
 			Assert.False(edit.Modified);
 

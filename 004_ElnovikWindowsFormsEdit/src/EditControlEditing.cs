@@ -218,6 +218,9 @@ namespace Elnovik.Windows.Forms.Edit
 				return;
 			IDataObject data = Clipboard.GetDataObject();
 			string text = (string)(data.GetDataPresent(DataFormats.UnicodeText) ? data.GetData(DataFormats.UnicodeText) : data.GetData(DataFormats.Text));
+			// a control that is not multiline takes the first line alone
+			if (!Multiline)
+				text = text.Replace("\r\n", "\n").Split('\n')[0];
 			BeginEdit();
 			if (HasSelection)
 				DeleteSelectionText();
@@ -397,7 +400,7 @@ namespace Elnovik.Windows.Forms.Edit
 			// with word wrap, a line takes as many rows as it needs
 			while (WordWrap && line < LineCount)
 			{
-				int rows = Math.Max(1, (GetShownString(line).Length + columns - 1) / columns);
+				int rows = GetRowCount(line);
 				if (row < rows)
 					break;
 				row -= rows;
@@ -426,6 +429,18 @@ namespace Elnovik.Windows.Forms.Edit
 					ViewportFirstColumn = CurrentColumn;
 				else if (CurrentColumn >= ViewportFirstColumn + columns)
 					ViewportFirstColumn = CurrentColumn - columns + 1;
+			}
+			else
+			{
+				// wrapped lines take several rows: lines go out of view at the top until the
+				// rows down to the caret's line fit
+				int rows = 0;
+				for (int line = ViewportFirstLine; line <= CurrentLine; line++)
+					rows += GetRowCount(line);
+				int first = ViewportFirstLine;
+				for (; rows > lines && first < CurrentLine; first++)
+					rows -= GetRowCount(first);
+				ViewportFirstLine = first;
 			}
 		}
 
@@ -487,6 +502,10 @@ namespace Elnovik.Windows.Forms.Edit
 			if (CurrentFile != null && dialog.ShowDialog() == DialogResult.OK)
 			{
 				CurrentFile = dialog.FileName;
+				// the new name puts the line, column and char panels at 1: they show the caret again
+				SetPanelTextInternal(1, GetResourceString("StatusLine") + " " + CurrentLine);
+				SetPanelTextInternal(2, GetResourceString("StatusColumn") + " " + CurrentColumn);
+				SetPanelTextInternal(3, GetResourceString("StatusChar") + " " + CurrentChar);
 				File.WriteAllText(CurrentFile, Text);
 				Modified = false;
 			}

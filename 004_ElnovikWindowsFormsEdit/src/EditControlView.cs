@@ -202,7 +202,7 @@ namespace Elnovik.Windows.Forms.Edit
 		private System.Windows.Forms.StatusBarPanel editPanelColumn;
 		private System.Windows.Forms.StatusBarPanel editPanelChar;
 		private EditVScrollBar editVScrollBar;
-		private System.Windows.Forms.HScrollBar editHScrollBar;
+		private EditHScrollBar editHScrollBar;
 		private System.Windows.Forms.ContextMenu editScrollMenu;
 		private System.Windows.Forms.MenuItem editMenuItemScrollHere;
 
@@ -240,7 +240,7 @@ namespace Elnovik.Windows.Forms.Edit
 			this.editPanelColumn = new System.Windows.Forms.StatusBarPanel();
 			this.editPanelChar = new System.Windows.Forms.StatusBarPanel();
 			this.editVScrollBar = new EditVScrollBar();
-			this.editHScrollBar = new System.Windows.Forms.HScrollBar();
+			this.editHScrollBar = new EditHScrollBar();
 			this.editScrollMenu = new System.Windows.Forms.ContextMenu();
 			this.editMenuItemScrollHere = new System.Windows.Forms.MenuItem();
 			this.SuspendLayout();
@@ -404,17 +404,10 @@ namespace Elnovik.Windows.Forms.Edit
 		{
 			get
 			{
-				if (editData == null)
-					return base.Text;
 				return String.Join("\r\n", (string[])editData.LineList.ToArray(typeof(string)));
 			}
 			set
 			{
-				if (editData == null)
-				{
-					base.Text = value;
-					return;
-				}
 				editData.LineList.Clear();
 				if (value != null)
 					editData.LineList.AddRange(value.Replace("\r\n", "\n").Split('\n'));
@@ -755,6 +748,9 @@ namespace Elnovik.Windows.Forms.Edit
 			if (editVScrollBar == null)
 				return;
 			editVScrollBar.LargeChange = editActiveView.ViewportLineCount;
+			// Lowered first, so that a lower Maximum does not clamp the bar's value and scroll the
+			// view through ValueChanged.
+			editVScrollBar.Value = Math.Min(editVScrollBar.Value, ViewportFirstLine);
 			editVScrollBar.Maximum = Math.Max(1, LineCount) + editVScrollBar.LargeChange - 1;
 			editVScrollBar.Value = ViewportFirstLine;
 			editHScrollBar.LargeChange = editActiveView.ViewportColumnCount;
@@ -831,6 +827,13 @@ namespace Elnovik.Windows.Forms.Edit
 			return shown.ToString();
 		}
 
+		// The rows a line takes: with word wrap as many as it needs, else one.
+		private int GetRowCount(int line)
+		{
+			int columns = editActiveView.ViewportColumnCount;
+			return WordWrap ? Math.Max(1, (GetShownString(line).Length + columns - 1) / columns) : 1;
+		}
+
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			Graphics g = e.Graphics;
@@ -853,7 +856,7 @@ namespace Elnovik.Windows.Forms.Edit
 			for (int line = ViewportFirstLine; line <= LineCount && y < text.Bottom; line++)
 			{
 				string shown = GetShownString(line);
-				int rows = WordWrap ? Math.Max(1, (shown.Length + columns - 1) / columns) : 1;
+				int rows = GetRowCount(line);
 				if (UserMarginWidth > 0)
 				{
 					Rectangle margin = new Rectangle(1, y, UserMarginWidth, lineHeight * rows);

@@ -51,25 +51,16 @@ namespace Elnovik.Windows.Forms.Edit
 	/// </summary>
 	public class OutliningCollapsedChangedEventArgs : EventArgs
 	{
-		private int line;
-		private bool collapsed;
+	}
 
-		public OutliningCollapsedChangedEventArgs(int line, bool collapsed)
+	/// <summary>
+	/// The editor's horizontal scroll bar: like EditVScrollBar, it takes no focus from the editor.
+	/// </summary>
+	internal class EditHScrollBar : System.Windows.Forms.HScrollBar
+	{
+		internal EditHScrollBar()
 		{
-			this.line = line;
-			this.collapsed = collapsed;
-		}
-
-		/// <summary>The line that starts the outlined block.</summary>
-		public int Line
-		{
-			get { return line; }
-		}
-
-		/// <summary>Whether the block is now collapsed.</summary>
-		public bool Collapsed
-		{
-			get { return collapsed; }
+			SetStyle(System.Windows.Forms.ControlStyles.Selectable, false);
 		}
 	}
 

@@ -1,5 +1,6 @@
 // Example for Elnovik.Windows.Forms.Edit (004): a form hosting an EditControl that shows the file
-// named on the command line, with the control's File and Edit menus on its main menu.
+// named on the command line (an empty document when there is no such file yet), with the
+// control's File and Edit menus on its main menu.
 // Usage: EditFile.exe [file]
 using System;
 using System.IO;
@@ -19,7 +20,7 @@ namespace EditFile
 			this.mainMenu1.MenuItems.AddRange(new MenuItem[] { editControl1.FileMenu, editControl1.EditMenu });
 			if (file != null)
 			{
-				editControl1.Text = File.ReadAllText(file);
+				editControl1.Text = File.Exists(file) ? File.ReadAllText(file) : string.Empty;
 				editControl1.CurrentFile = Path.GetFullPath(file);
 			}
 		}
