@@ -440,7 +440,8 @@ namespace Elnovik.Windows.Forms.Edit
 				int first = ViewportFirstLine;
 				for (; rows > lines && first < CurrentLine; first++)
 					rows -= GetRowCount(first);
-				ViewportFirstLine = first;
+				if (first != ViewportFirstLine)
+					ViewportFirstLine = first;
 			}
 		}
 
