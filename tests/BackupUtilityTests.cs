@@ -91,7 +91,7 @@ namespace Tests
 			Assert.Equal("content of Settings.xml", File.ReadAllText(Path.Combine(dir, "Settings.xml")));
 			Assert.Equal("content of a.mdb", File.ReadAllText(Path.Combine(dir, "a.mdb")));
 			Assert.Equal("content of RegExDB.bin", File.ReadAllText(Path.Combine(dir, "RegExDB.bin")));
-			Assert.Equal("changed", File.ReadAllText(Path.Combine(dir, "MainLayout.xml")));
+			Assert.Equal("content of MainLayout.xml", File.ReadAllText(Path.Combine(dir, "MainLayout.xml")));
 		}
 
 		[Fact]

@@ -226,6 +226,18 @@ namespace Tests
 			bar.ContextMenu.MenuItems[0].PerformClick();
 			Assert.InRange(edit.ViewportFirstLine, 35, 65);
 
+			// Scroll Here near the ends of a bar whose range starts at 100
+			VScrollBar other = (VScrollBar)Activator.CreateInstance(bar.GetType(), true);
+			other.Minimum = 100;
+			other.Maximum = 199;
+			other.LargeChange = 10;
+			other.Height = 200;
+			int arrow = SystemInformation.VerticalScrollBarArrowHeight;
+			Ui.Call(other, "ScrollHere", 1, 200 - arrow - 2);
+			Assert.Equal(190, other.Value);
+			Ui.Call(other, "ScrollHere", 1, arrow + 2);
+			Assert.Equal(100, other.Value);
+
 			// a new document shows from its first line
 			edit.Text = "a\nb\nc";
 			Assert.Equal(1, edit.ViewportFirstLine);

@@ -108,6 +108,11 @@ namespace Tests
 			ayt.ForceCheckAll();
 			ayt.RepaintUnderlines();
 			Assert.Equal("badd,moar,", Underlined(box));
+
+			// another box in its place
+			TextControl other = NewBox("Anothr box");
+			ayt.TextComponent = new TXTextControlAdapter(other);
+			Assert.Equal("Anothr,", Underlined(other));
 		}
 
 		[Fact]
@@ -243,6 +248,12 @@ namespace Tests
 			Type(first, " fuor ");
 			Assert.Equal("fuor,", Underlined(first));
 			Assert.Equal("thre,", Underlined(second));
+
+			// a shorter list after the second box had the focus
+			Ui.Call(second, "OnGotFocus", EventArgs.Empty);
+			TextControl third = NewBox("sevn");
+			ayt.TextComponents = new IAYTTextBox[] { new TXTextControlAdapter(third) };
+			Assert.Equal("sevn,", Underlined(third));
 		}
 
 		[Fact]

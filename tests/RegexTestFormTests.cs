@@ -80,6 +80,14 @@ namespace Tests
 			Assert.Equal(db, Ui.Get<TextBox>(form, "tbLocation").Text);
 			form.Dispose();
 
+			// while another program reads the database
+			using (new FileStream(db, FileMode.Open, FileAccess.Read, FileShare.Read))
+			{
+				form = Open();
+				Assert.Equal("Digits=\\d+=123;Word=\\w+=abc;", Names(form));
+				form.Dispose();
+			}
+
 			SetDbPath(null);
 			string seen = Ui.Answer(delegate { Open().Dispose(); }, Ui.Close);
 			Assert.StartsWith("Error|", seen);
@@ -131,16 +139,16 @@ namespace Tests
 		{
 			WriteDb(db, new string[] { "One", "1", "x1" });
 			RegexTestForm form = Open();
-			Ui.Get<TextBox>(form, "_textBoxRegularExpression").Text = "2";
-			Ui.Get<TextBox>(form, "_textBoxTestString").Text = "x2";
+			Ui.Get<TextBox>(form, "_textBoxRegularExpression").Text = "[#]2";
+			Ui.Get<TextBox>(form, "_textBoxTestString").Text = "x#2";
 			Ui.Answer(delegate { Ui.Get<Button>(form, "btnAdd").PerformClick(); }, delegate(Form d)
 			{
-				Ui.Get<TextBox>(d, "_textBoxName").Text = "Two";
+				Ui.Get<TextBox>(d, "_textBoxName").Text = "Two #2";
 				d.DialogResult = DialogResult.OK;
 			});
 			form.Dispose();
 			form = Open();
-			Assert.Equal("One=1=x1;Two=2=x2;", Names(form));
+			Assert.Equal("One=1=x1;Two #2=[#]2=x#2;", Names(form));
 
 			List(form).Items[0].Selected = true;
 			Ui.Pump();
@@ -152,7 +160,7 @@ namespace Tests
 			});
 			form.Dispose();
 			form = Open();
-			Assert.Equal("Three=3=x1;Two=2=x2;", Names(form));
+			Assert.Equal("Three=3=x1;Two #2=[#]2=x#2;", Names(form));
 
 			List(form).Items[1].Selected = true;
 			Ui.Get<Button>(form, "btnRemove").PerformClick();
@@ -183,6 +191,12 @@ namespace Tests
 			form = Open();
 			Assert.Equal("One=1=x1;Two=2=x2;", Names(form));
 			form.Dispose();
+
+			// a database that cannot be written is reported
+			SetDbPath(Path.Combine(dir, "missing", "RegExDB.bin"));
+			Ui.Answer(delegate { form = Open(); }, Ui.Close);
+			string seen = Ui.Answer(delegate { Ui.Get<Button>(form, "_buttonClose").PerformClick(); }, Ui.Close);
+			Assert.Contains("Could not save", seen);
 		}
 
 		[Fact]
@@ -194,7 +208,7 @@ namespace Tests
 			form.Dispose();
 
 			WriteDb(db, new System.Collections.ArrayList());
-			form = Open();
+			Ui.Answer(delegate { form = Open(); }, Ui.Close);
 			Assert.Equal("", Names(form));
 			form.Dispose();
 		}

@@ -21,13 +21,27 @@ namespace Tests
 			return port;
 		}
 
-		// Serves body once and runs a check against it; returns what the events reported.
-		static string Run(string body, string installed, bool serve = true)
+		// Serves body once and runs a check against it; returns what the events reported. With
+		// drop, the connection closes before the body is whole.
+		static string Run(string body, string installed, bool serve = true, bool drop = false)
 		{
 			int port = FreePort();
 			string url = "http://127.0.0.1:" + port + "/ver.xml";
 			HttpListener listener = null;
-			if (serve)
+			if (drop)
+			{
+				TcpListener server = new TcpListener(IPAddress.Loopback, port);
+				server.Start();
+				server.BeginAcceptSocket(delegate(IAsyncResult ar)
+				{
+					Socket s = server.EndAcceptSocket(ar);
+					s.Receive(new byte[4096]);
+					s.Send(Encoding.UTF8.GetBytes("HTTP/1.1 200 OK\r\nTransfer-Encoding: chunked\r\n\r\n" + body.Length.ToString("x") + "\r\n" + body));
+					s.Close();
+					server.Stop();
+				}, null);
+			}
+			else if (serve)
 			{
 				listener = new HttpListener();
 				listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -80,6 +94,7 @@ namespace Tests
 			Assert.Equal("exception;", Run("<webvercheck version=", "2.0"));
 			Assert.Equal("exception;", Run("<other/>", "2.0"));
 			Assert.Equal("exception;", Run("", "2.0", false));
+			Assert.Equal("exception;", Run("<webvercheck version=\"2.1\"/>", "2.0", true, true));
 		}
 
 		[Fact]

@@ -235,7 +235,7 @@ namespace RegexTest
 																																		  "123-45-6789"}, -1),
 																				   new System.Windows.Forms.ListViewItem(new string[] {
 																																		  "Validate a US ZIP code",
-																																		  "^(\\d{5}-\\d{4})|(\\d{5})$",
+																																		  "^(\\d{5}-\\d{4}|\\d{5})$",
 																																		  "12345"}, -1),
 																				   new System.Windows.Forms.ListViewItem(new string[] {
 																																		  "Validate a US phone number",
@@ -488,20 +488,21 @@ namespace RegexTest
 		}
 
 		private object LoadBinaryData(String path){
-			FileStream fileStream = new FileStream(path,FileMode.Open);
+			FileStream fileStream = new FileStream(path,FileMode.Open,FileAccess.Read);
 			BinaryFormatter binaryFormatter = new BinaryFormatter();
 			binaryFormatter.Binder = new StringArrayBinder();
 
-			object returnValue = binaryFormatter.Deserialize(fileStream);
-			fileStream.Close();
-
-			return returnValue;
+			try{
+				return binaryFormatter.Deserialize(fileStream);
+			}finally{
+				fileStream.Close();
+			}
 		}
 
 		/// <summary>
-		/// Restricts deserialization to string[] so the database file can only yield the three
-		/// joined strings SaveRegex writes; any other type recorded in the file throws
-		/// SerializationException, which LoadRegex swallows, leaving the list empty.
+		/// Restricts deserialization to string[] so the database file can only yield the strings
+		/// SaveRegex writes; any other type recorded in the file throws SerializationException,
+		/// which LoadRegex reports, leaving the list empty.
 		/// </summary>
 		private sealed class StringArrayBinder : SerializationBinder {
 			public override Type BindToType(string assemblyName, string typeName){
@@ -657,8 +658,10 @@ namespace RegexTest
 
 					// The current entries are written into the chosen folder first, then reloaded
 					// from there, so picking a folder moves the list rather than opening an
-					// existing file in it; any RegExDB.bin already there is overwritten.
-					SaveRegex(folderPath + @"\RegExDB.bin");
+					// existing file in it; any RegExDB.bin already there is overwritten. When
+					// that fails, the list stays where it was.
+					if (!SaveRegex(folderPath + @"\RegExDB.bin"))
+						return;
 						
 					RegistryKey rk = Registry.CurrentUser;
 				
@@ -677,7 +680,7 @@ namespace RegexTest
 			}
 		}
 
-		private void SaveRegex(string path){
+		private bool SaveRegex(string path){
 			try{
 				int count = lvTemp.Items.Count;
 				string[] name = new string[count];
@@ -692,38 +695,56 @@ namespace RegexTest
 				}
 
 				string namestr, exprstr, examplestr;
-				// Fields are joined with '#' and split back on '#' in LoadRegex, so a '#' inside a
-				// name, pattern or example adds a field on reload and shifts entries. Example:
-				// names "a#b","c" save as "a#b#c" and reload as three names.
+				// Fields are joined with '#' as before, and each entry's three fields follow one by
+				// one, which LoadRegex reads instead, so a '#' inside a name, pattern or example
+				// stays in it.
 				namestr = JoinString("#", name);
 				exprstr = JoinString("#", expr);
 				examplestr = JoinString("#", example);
 
-				string[] items = new string[3];
+				string[] items = new string[3 + 3 * count];
 				items[0] = namestr;
 				items[1] = exprstr;
 				items[2] = examplestr;
+				for (i=0; i < count; i++){
+					items[3 + 3 * i] = name[i];
+					items[4 + 3 * i] = expr[i];
+					items[5 + 3 * i] = example[i];
+				}
 
 				SaveBinaryData(path, items);
+				return true;
 
-			}catch{}
+			}catch(Exception e){
+				MessageBox.Show("Could not save file:\r\n" + path + "\r\n" + e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return false;
+			}
 		}
 	
 		private void LoadRegex(string path){
 
 			try{
-				object o = LoadBinaryData(path);
-
-				string[] items = (string[])o;
 				// Columns are re-added here because every caller clears the list view, columns
 				// included, before loading.
 				lvTemp.Columns.Add("Name", 150, HorizontalAlignment.Left);
 				lvTemp.Columns.Add("Expression", 200, HorizontalAlignment.Left);
 				lvTemp.Columns.Add("Example", 120, HorizontalAlignment.Left);
 
+				object o = LoadBinaryData(path);
+
+				string[] items = (string[])o;
+
 				string namestr = items[0];
 				string exprstr = items[1];
 				string examplestr = items[2];
+
+				// A file with each entry's fields after the joined strings is read from those.
+				if (items.Length > 3){
+					for (int i=3; i + 2 < items.Length; i += 3){
+						CreateLv(items[i], items[i + 1], items[i + 2]);
+					}
+					return;
+				}
 
 				// An empty list saves three empty strings, which load as no row.
 				if (namestr.Length == 0 && exprstr.Length == 0 && examplestr.Length == 0)
@@ -738,7 +759,9 @@ namespace RegexTest
 				for (int i=0; i < names.Length; i++){
 					CreateLv(names[i], exprs[i], exps[i]);
 				}
-			}catch{}
+			}catch(Exception e){
+				MessageBox.Show("Could not load file:\r\n" + path + "\r\n" + e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
 		}
 
 		/// <summary>

@@ -255,13 +255,15 @@ namespace CodeKeper_.NET_Backup_Utility
 					{
 						if(file!=null)
 						{
-							FileStream fs = File.OpenRead(file);
-							byte[] buffer = new byte[fs.Length];
-							fs.Read(buffer, 0, buffer.Length);
+							byte[] buffer;
 							ZipEntry entry = new ZipEntry(file);
-							entry.DateTime = DateTime.Now;
-							entry.Size = fs.Length;
-							fs.Close();
+							using(FileStream fs = File.OpenRead(file))
+							{
+								buffer = new byte[fs.Length];
+								fs.Read(buffer, 0, buffer.Length);
+								entry.DateTime = DateTime.Now;
+								entry.Size = fs.Length;
+							}
 							crc.Reset();
 							crc.Update(buffer);
 							entry.Crc  = crc.Value;
@@ -385,7 +387,7 @@ namespace CodeKeper_.NET_Backup_Utility
 						// create directory
 						if(directoryName!=null && directoryName!="" && !Directory.Exists(directoryName)) Directory.CreateDirectory(directoryName);
 
-						if(!File.Exists(entry.Name))
+						if(fileName!="")
 						{
 							FileStream fileOut = File.Create(entry.Name);
 							int size = 2048;

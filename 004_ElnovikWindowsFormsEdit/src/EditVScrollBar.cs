@@ -24,12 +24,12 @@ namespace Elnovik.Windows.Forms.Edit
 			int height = this.ClientSize.Height;
 			// Thumb height scales the visible span over the track between the arrows; e.g.
 			// LargeChange 10, range 0..100, track 200 px gives 20 px.
-			int thumbHeight = (Math.Min(LargeChange, Maximum) - Minimum) * (height - 2 * dy) / (Maximum - Minimum);
+			int thumbHeight = Math.Min(LargeChange, Maximum - Minimum) * (height - 2 * dy) / (Maximum - Minimum);
 
 			if(Y <= dy + thumbHeight / 2)
 				this.Value = Minimum;
 			else if(Y >= height - dy - thumbHeight / 2)
-				this.Value = Minimum + Maximum - LargeChange;
+				this.Value = Maximum - LargeChange + 1;
 			else
 				this.Value = Minimum + (Y - dy) * (Maximum - Minimum) / (height - 2 * dy) - LargeChange / 2;
 			return true;

@@ -402,7 +402,7 @@ namespace Elnovik.Update
 			}
 			catch
 			{
-				this.XmlCheck(new Exception("Invalid version number specified"));
+				throw new Exception("Invalid version number specified");
 			}
 
 			// major wins
@@ -419,7 +419,7 @@ namespace Elnovik.Update
 				}
                 catch
 				{
-					this.XmlCheck(new Exception("Invalid version number specified"));
+					throw new Exception("Invalid version number specified");
 				}
 
 				// mins wins
@@ -441,7 +441,7 @@ namespace Elnovik.Update
 				}
 				catch
 				{
-					this.XmlCheck(new Exception("Invalid version number specified"));
+					throw new Exception("Invalid version number specified");
 				}
 
 				// build wins
@@ -463,7 +463,7 @@ namespace Elnovik.Update
 				}
 				catch
 				{
-					this.XmlCheck(new Exception("Invalid version number specified"));
+					throw new Exception("Invalid version number specified");
 				}
 
 				// rev wins
@@ -512,7 +512,11 @@ namespace Elnovik.Update
 			catch( Exception e)
 			{
                 // Connection, DNS and HTTP error-status failures from EndGetResponse all arrive
-                // here and are reported through the owner's exception event.
+                // here and are reported through the owner's exception event; the response of an
+                // HTTP error status is closed.
+                WebException we = e as WebException;
+                if (we != null && we.Response != null)
+                    we.Response.Close();
                 myRequestState.Owner.XmlCheck( e );
 			}
 
@@ -523,32 +527,42 @@ namespace Elnovik.Update
 		{
 			RequestState myRequestState = (RequestState)asyncResult.AsyncState;
 			Stream responseStream = myRequestState.ResponseStream;
-			int read = responseStream.EndRead( asyncResult );
-			if(read > 0)
+			try
 			{
-				// The decoder is kept in RequestState so that a multi-byte UTF-8 character split
-				// across two 1024-byte reads still decodes correctly. The bytes it carries from the
-				// read before can yield more chars than this read has bytes, so the char buffer is
-				// sized by the decoder.
-				char[] charBuffer = new char[myRequestState.StreamDecode.GetCharCount(myRequestState.Buffer, 0, read)];
-				int len = myRequestState.StreamDecode.GetChars(myRequestState.Buffer, 0, read, charBuffer, 0);
-				String str = new String(charBuffer, 0, len);
-				myRequestState.RequestData.Append(str);
-				// Reads continue until EndRead returns 0, so the whole body is buffered before any
-				// parsing takes place.
-				responseStream.BeginRead(myRequestState.Buffer, 0, RequestState.BUFFER_SIZE, new AsyncCallback(ReadCallBack), myRequestState);
-				return;
-			}
-			else
-			{
-				// A body of 0 or 1 characters raises no event at all, neither update, no-update
-				// nor exception.
-				if( myRequestState.RequestData.Length > 1 )
+				int read = responseStream.EndRead( asyncResult );
+				if(read > 0)
 				{
-					myRequestState.Owner.XmlCheck(myRequestState.RequestData.ToString(), myRequestState.InstalledVersion);
+					// The decoder is kept in RequestState so that a multi-byte UTF-8 character split
+					// across two 1024-byte reads still decodes correctly. The bytes it carries from the
+					// read before can yield more chars than this read has bytes, so the char buffer is
+					// sized by the decoder.
+					char[] charBuffer = new char[myRequestState.StreamDecode.GetCharCount(myRequestState.Buffer, 0, read)];
+					int len = myRequestState.StreamDecode.GetChars(myRequestState.Buffer, 0, read, charBuffer, 0);
+					String str = new String(charBuffer, 0, len);
+					myRequestState.RequestData.Append(str);
+					// Reads continue until EndRead returns 0, so the whole body is buffered before any
+					// parsing takes place.
+					responseStream.BeginRead(myRequestState.Buffer, 0, RequestState.BUFFER_SIZE, new AsyncCallback(ReadCallBack), myRequestState);
+					return;
 				}
+				else
+				{
+					// A body of 0 or 1 characters raises no event at all, neither update, no-update
+					// nor exception.
+					if( myRequestState.RequestData.Length > 1 )
+					{
+						myRequestState.Owner.XmlCheck(myRequestState.RequestData.ToString(), myRequestState.InstalledVersion);
+					}
 
+					responseStream.Close();
+				}
+			}
+			catch( Exception e)
+			{
+				// A connection that drops during the body, or an event handler that throws, is
+				// reported through the owner's exception event.
 				responseStream.Close();
+				myRequestState.Owner.XmlCheck( e );
 			}
 
 

@@ -705,6 +705,7 @@ namespace Zallavio.RapidSpell
 			// oldTexts, tbUtilityAdapters and theTextComponents share indexes; the index of a
 			// component is the index of its adapter and stored text.
 			oldTexts = new string[theTextComponents.Length];
+			currentComponentIndex = 0;
 			for (int i = 0; i < theTextComponents.Length; i++){
 				theTextComponents[i].GotFocus += new System.EventHandler(this.OnFocus);
 			
@@ -780,7 +781,7 @@ namespace Zallavio.RapidSpell
 
 				// The user dictionary is replaced before the full check, because which words are
 				// accepted may depend on it.
-				if (this.userDictionaryFile != null){
+				if (this.userDictionaryFile != null && !this.userDictionaryFile.Equals("")){
 					theSpellChecker.SetUserDictionary(this.userDictionaryFile);
 				}else if (this.userDictionaryFile == null || this.userDictionaryFile.Equals("")){
 					String file = null;
@@ -980,6 +981,8 @@ namespace Zallavio.RapidSpell
 				if (value != null)
 				{
 					theCurrentTextComponent = value;
+					// The list is made anew around this component in check().
+					theTextComponents = null;
 					check();
 				}
 				else theCurrentTextComponent = null;

@@ -362,7 +362,9 @@ namespace Zallavio.RapidSpell
 
 			rs.ModalOwner=modalOwner;
 
-			// Applies the saved window position when the form loads.
+			// Applies the saved window position when the form loads; the form may be reused, so
+			// the handler is taken off first and added once.
+			rs.Load-=new EventHandler(this.CheckerLoaded);
 			rs.Load+=new EventHandler(this.CheckerLoaded);
 		
 			//keep the form alive until the last component has been checked
