@@ -847,7 +847,8 @@ namespace Elnovik.Windows.Forms.Edit
 			Brush userMarginBrush = new SolidBrush(UserMarginBackColor);
 			Pen gridPen = new Pen(Color.LightGray);
 
-			g.FillRectangle(new SolidBrush(BackColor), area);
+			using (Brush backBrush = new SolidBrush(BackColor))
+				g.FillRectangle(backBrush, area);
 			bool showSelection = HasSelection && (!HideSelection || Focused);
 			// with word wrap, a line takes as many rows as it needs
 			int columns = WordWrap ? editActiveView.ViewportColumnCount : int.MaxValue;
@@ -927,7 +928,8 @@ namespace Elnovik.Windows.Forms.Edit
 				if (x >= text.Left && x <= text.Right)
 					g.DrawLine(gridPen, x, text.Top, x, text.Bottom);
 			}
-			g.DrawRectangle(new Pen(BorderColor), 0, 0, area.Width - 1, area.Height - 1);
+			using (Pen borderPen = new Pen(BorderColor))
+				g.DrawRectangle(borderPen, 0, 0, area.Width - 1, area.Height - 1);
 			textBrush.Dispose();
 			commentBrush.Dispose();
 			userMarginBrush.Dispose();
