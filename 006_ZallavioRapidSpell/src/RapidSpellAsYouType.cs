@@ -273,7 +273,7 @@ namespace Zallavio.RapidSpell
 			if (sender==theCurrentTextComponent.ContextMenu){
 
 
-				((Menu)theCurrentTextComponent.ContextMenu).MenuItems.Clear();
+				theCurrentTextComponent.ContextMenu.MenuItems.Clear();
 
 				int rightClickCharLoc = currentTbUtilityAdapter.LastRightClickChar;
 
@@ -304,10 +304,10 @@ namespace Zallavio.RapidSpell
 					// then Ignore All, then Add when shown. Example: 3 suggestions with Add gives
 					// 1 + 2 + 3 = 6 items: 0-2 suggestions, 3 separator, 4 Ignore All, 5 Add.
 					// OnPopUpClick depends on Add being last and Ignore All being just before it.
-					if (theSuggestions.Count >= 0x7)
-						menuItems = new MenuItem[0x8 + maxNumberSuggestions];
+					if (theSuggestions.Count >= 7)
+						menuItems = new MenuItem[8 + maxNumberSuggestions];
 					else if (theSuggestions.Count > 0)
-						menuItems = new MenuItem[0x1 + maxNumberSuggestions + theSuggestions.Count];
+						menuItems = new MenuItem[1 + maxNumberSuggestions + theSuggestions.Count];
 					else 
 						menuItems = new MenuItem[maxNumberSuggestions + theSuggestions.Count];
 				
@@ -316,7 +316,7 @@ namespace Zallavio.RapidSpell
 					int n = 0;
 
 					foreach(string sug in theSuggestions){
-						if (n < 0x7){	//don't show any more than seven
+						if (n < 7){	//don't show any more than seven
 							menuItems[n] = new MenuItem(sug, new EventHandler(this.OnPopUpClick));
 							n++;
 						}else{
@@ -345,7 +345,7 @@ namespace Zallavio.RapidSpell
 							menuItems[n+1].Enabled = false;
                         }
 					}
-					((Menu)theCurrentTextComponent.ContextMenu).MenuItems.AddRange(menuItems);
+					theCurrentTextComponent.ContextMenu.MenuItems.AddRange(menuItems);
 				}//end if rightClickChar != -1
 			}//endifsender =contecxtmenu
 		}//end popup click
@@ -631,11 +631,9 @@ namespace Zallavio.RapidSpell
 		/// to check
 		/// </summary>
 		private void CheckNewText(){
-			int frompos = checkFromPosition;
-			int topos = checkToPosition;
 			// Only the changed range, widened to whole words, is checked. The indexes come from
 			// the last scanChange.
-			string s = theCurrentTextComponent.Text.Substring(frompos, topos - frompos); //only check what reaally needs checking
+			string s = theCurrentTextComponent.Text.Substring(checkFromPosition, checkToPosition - checkFromPosition); //only check what reaally needs checking
 			
 
 			theSpellChecker.Check(s);	
@@ -685,7 +683,7 @@ namespace Zallavio.RapidSpell
 			wordIt.SetText(theCurrentTextComponent.Text);
 			// The position moves forward only when it is not already at a right word boundary.
 			if (theCurrentTextComponent.Text.Length > pos && (wordIt.IsBoundaryRight(pos) == false))
-				endOfWord = wordIt.Following(pos); ;
+				endOfWord = wordIt.Following(pos);
 
 			if(endOfWord < 0)
 				endOfWord = 0;
