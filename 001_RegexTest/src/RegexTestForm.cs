@@ -730,9 +730,7 @@ namespace RegexTest
 				lvTemp.Columns.Add("Expression", 200, HorizontalAlignment.Left);
 				lvTemp.Columns.Add("Example", 120, HorizontalAlignment.Left);
 
-				object o = LoadBinaryData(path);
-
-				string[] items = (string[])o;
+				string[] items = (string[])LoadBinaryData(path);
 
 				string namestr = items[0];
 				string exprstr = items[1];
